@@ -40,13 +40,15 @@ namespace Symenex.SDS.Wpf.Pane
             // the selected tab is chosen while the tabs are built.
             set
             {
+                // Detached while the items are cleared and rebuilt, so that neither runs CreateContent.
+                tabControl1.SelectionChanged -= tabControl1_SelectionChanged;
                 _listSdsXmlPaneNodes = value;
 
-                // Clearing only the items leaves _dictionaryTabsById as it is, so IDs from an
-                // earlier list stay mapped to their old TabItems.
+                // The IDs of an earlier list are cleared with its TabItems.
                 if (tabControl1.Items.Count > 0)
                 {
                     tabControl1.Items.Clear();
+                    _dictionaryTabsById.Clear();
                 }
                 for (int i = 0; i < _listSdsXmlPaneNodes.Count; i++)
                 {
@@ -139,8 +141,7 @@ namespace Symenex.SDS.Wpf.Pane
                     }
                 }
                 // The handler is attached after the loop, so adding and selecting items above does
-                // not run CreateContent a second time. Each assignment of this list attaches the
-                // handler again.
+                // not run CreateContent a second time.
                 tabControl1.SelectionChanged += tabControl1_SelectionChanged;
             }
         }
@@ -208,8 +209,8 @@ namespace Symenex.SDS.Wpf.Pane
 
         void tabControl1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // The current command goes in by ref. CreateContent assigns it only when it loads a
-            // control, so a tab that is already loaded keeps the previous SettingsClick.
+            // The current command goes in by ref. CreateContent assigns the tab control's own
+            // SettingsClick, whether it loads the control or finds it loaded.
             ICommand ret = SettingsClick;
 
             CreateContent((TabItem)tabControl1.SelectedItem, _word, _document, textBoxTitle, textBoxDescription,
@@ -235,11 +236,12 @@ namespace Symenex.SDS.Wpf.Pane
             {
                 string[] strParams = null;
 
-                // A string[] Tag means this tab was loaded before. Only the title and description
-                // text are refreshed, and no new control is created.
+                // A string[] Tag means this tab was loaded before. Only its settings command and the
+                // title and description text are refreshed, and no new control is created.
                 if (tabItem.Tag.GetType().Equals(typeof(string[])))
                 {
                     ret = tabItem.Content;
+                    settingsClick = Ribbon.Common.Helpers.GetObjectProperty((ret as WindowsFormsHost)?.Child ?? ret, "SettingsClick", "System.Object") as ICommand;
                 }
                 else
                     if (tabItem.Tag != null)
@@ -531,6 +533,36 @@ namespace Symenex.SDS.Wpf.Pane
         [Obsolete]
         private void RefreshCommentsMenuItems()
         {
+            // The same collection instance is kept and cleared, as for the open documents menu.
+            if (_commentsMenuItems == null)
+            {
+                _commentsMenuItems = new ObservableCollection<System.Windows.Controls.Control>();
+            }
+
+            _commentsMenuItems.Clear();
+
+            if (this.ExtensionObject != null)
+            {
+                var dataReady = (Dictionary<string, string>)Symenex.Ribbon.Common.Helpers.RunMethod(this.ExtensionObject, "GetDataReady", new string[0]);
+                // One item per ready key, named after the pane whose Region has that key.
+                foreach (var item in dataReady)
+                {
+                    _commentsMenuItems.Add(new MenuItem
+                    {
+                        Header = GetPaneCaption(item.Key, ListSdsXmlPaneNodes) ?? item.Value,
+                        Command = this.CreateComments,
+                        CommandParameter = item.Key
+                    });
+                }
+                if (dataReady.Count == 0)
+                {
+                    _commentsMenuItems.Add(new MenuItem { Header = Properties.Resources.NoCommentDataReady, Command = this.CreateComments, CommandParameter = "-1" });
+                }
+                else
+                {
+                    _commentsMenuItems.Add(new MenuItem { Header = Properties.Resources.ClearComments, Command = this.CreateComments, CommandParameter = "Clear" });
+                }
+            }
         }
 
         #region static methods
@@ -728,10 +760,10 @@ namespace Symenex.SDS.Wpf.Pane
                 if (_extensionObject != null)
                 {
                     string[] parameters = parameter as string[];
-                    // The array items passed on are 0, 1 and 4, in that order.
-                    string filenNameOrFilePath = parameters[0];
-                    string plugInName = parameters[1];
-                    string attachmentStatus = parameters[4];
+                    // The array items passed on are 1 (file path), 4 (plugin name) and 3 (attached).
+                    string filenNameOrFilePath = parameters[1];
+                    string plugInName = parameters[4];
+                    string attachmentStatus = parameters[3];
 
                     Symenex.Ribbon.Common.Helpers.RunMethod(_extensionObject, "MergeLinkedDocumentTerms",
                         new string[] { "System.String", "System.String", "System.String" },
