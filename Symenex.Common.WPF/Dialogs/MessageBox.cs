@@ -14,8 +14,7 @@ namespace Symenex.Common.WPF.Dialogs
 
     public enum MessageBoxResult
     {
-        Yes = 6,
-        No = 7
+        Yes = 6
     }
 
     /// <summary>
