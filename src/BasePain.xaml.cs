@@ -97,7 +97,7 @@ namespace Symenex.SDS.Wpf.Pane
                     }
                     else
                     {
-                        tabItem.Header = xmlAttributeCaption.Value;
+                        tabItem.Header = xmlAttributeCaption?.Value;
                     }
                     // With a single pane the tab strip only takes up space, so that one header is
                     // collapsed to zero height and hidden. Its content still shows.
@@ -274,7 +274,7 @@ namespace Symenex.SDS.Wpf.Pane
                 }
                 // Each shared object receives the UI dispatcher before the new control gets the
                 // list, so it can marshal calls back to this thread.
-                for (int i = 0; i < sharedObjects.Count; i++)
+                for (int i = 0; sharedObjects != null && i < sharedObjects.Count; i++)
                 {
                     Ribbon.Common.Helpers.SetObjectProperty(sharedObjects.Values[i], "Dispatcher", "System.Windows.Threading.Dispatcher", dispatcher);
                 }
@@ -400,6 +400,10 @@ namespace Symenex.SDS.Wpf.Pane
 					backgroundWorker.RunWorkerCompleted += (o, rwce) =>
 					{
 					    Cursor = oldCursor;
+					    if (rwce.Error != null)
+					    {
+					        MessageBox.Show((rwce.Error.InnerException ?? rwce.Error).Message);
+					    }
 					};
 					backgroundWorker.RunWorkerAsync();
 
@@ -543,7 +547,7 @@ namespace Symenex.SDS.Wpf.Pane
 
             if (this.ExtensionObject != null)
             {
-                var dataReady = (Dictionary<string, string>)Symenex.Ribbon.Common.Helpers.RunMethod(this.ExtensionObject, "GetDataReady", new string[0]);
+                var dataReady = (Dictionary<string, string>)Symenex.Ribbon.Common.Helpers.RunMethod(this.ExtensionObject, "GetDataReady", new string[0]) ?? new Dictionary<string, string>();
                 // One item per ready key, named after the pane whose Region has that key.
                 foreach (var item in dataReady)
                 {
@@ -786,7 +790,7 @@ namespace Symenex.SDS.Wpf.Pane
                 // then every read searches the list again.
                 if (_extensionObject == null)
                 {
-                    for (var i = 0; i < _sortedListSharedObjects.Count; i++)
+                    for (var i = 0; _sortedListSharedObjects != null && i < _sortedListSharedObjects.Count; i++)
                     {
                         if (string.Compare(_sortedListSharedObjects.Values[i].GetType().Name, "ExtensionWord",
                                            StringComparison.OrdinalIgnoreCase) == 0)
@@ -859,7 +863,7 @@ namespace Symenex.SDS.Wpf.Pane
                     return false;
                 var extensionWordDataReady =
                 (Dictionary<string, string>)Symenex.Ribbon.Common.Helpers.RunMethod(ExtensionsWord, "GetDataReady", new string[0]);
-                if (
+                if (extensionWordDataReady == null ||
                 !extensionWordDataReady.ContainsKey(parameter.ToString()))
                 {
                     return parameter.ToString() == "Clear" || parameter.ToString() == "-1";
