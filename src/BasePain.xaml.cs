@@ -256,21 +256,21 @@ namespace Symenex.SDS.Wpf.Pane
                 var xmlAttributeDescription = xmlNodeTabItem.Attributes["Description"];
                 var xmlAttributeFlag = xmlNodeTabItem.Attributes["Flag"];
 
-                var _object = Ribbon.Common.Helpers.LoadType(AppDomain.CurrentDomain, xmlAttributeAssembly.Value,
+                var control = Ribbon.Common.Helpers.LoadType(AppDomain.CurrentDomain, xmlAttributeAssembly.Value,
                                                          xmlAttributeType.Value);
-                var controlType = Ribbon.Common.Helpers.CheckControlType(_object);
+                var controlType = Ribbon.Common.Helpers.CheckControlType(control);
                 // A Windows Forms control is hidden before it goes into a WindowsFormsHost. Other
                 // control types are put in the tab directly.
                 if (controlType == Ribbon.Common.Helpers.ControlType.Form)
                 {
-                    ((System.Windows.Forms.Control)_object).Visible = false;
-                    var host = new WindowsFormsHost { Child = (System.Windows.Forms.Control)_object };
+                    ((System.Windows.Forms.Control)control).Visible = false;
+                    var host = new WindowsFormsHost { Child = (System.Windows.Forms.Control)control };
                     tabItem.Content = host;
                 }
                 else
                     if (controlType == Ribbon.Common.Helpers.ControlType.UserControl)
                 {
-                    tabItem.Content = _object;
+                    tabItem.Content = control;
                 }
                 // Each shared object receives the UI dispatcher before the new control gets the
                 // list, so it can marshal calls back to this thread.
@@ -280,19 +280,19 @@ namespace Symenex.SDS.Wpf.Pane
                 }
                 if (sharedObjects != null)
                 {
-                    Ribbon.Common.Helpers.SetObjectProperty(_object, "SharedObjects",
+                    Ribbon.Common.Helpers.SetObjectProperty(control, "SharedObjects",
                                                             "System.Collections.Generic.SortedList`2[System.String,System.Object]",
                                                             sharedObjects);
                 }
-                Ribbon.Common.Helpers.SetObjectProperty(_object, "Word", "System.Object", word);
-                Ribbon.Common.Helpers.SetObjectProperty(_object, "Document", "System.Object", document);
+                Ribbon.Common.Helpers.SetObjectProperty(control, "Word", "System.Object", word);
+                Ribbon.Common.Helpers.SetObjectProperty(control, "Document", "System.Object", document);
                 // Settings in the first child element are applied after Word and Document, so they
                 // can override anything those setters set.
                 if (xmlNodeTabItem.HasChildNodes)
                 {
-                    Ribbon.Common.Helpers.SetObjectProperties(_object, xmlNodeTabItem.FirstChild);
+                    Ribbon.Common.Helpers.SetObjectProperties(control, xmlNodeTabItem.FirstChild);
                 }
-                settingsClick = Ribbon.Common.Helpers.GetObjectProperty(_object, "SettingsClick", "System.Object") as ICommand;
+                settingsClick = Ribbon.Common.Helpers.GetObjectProperty(control, "SettingsClick", "System.Object") as ICommand;
                 // Index 0 holds the caption, or the Type name when there is no caption. Index 1
                 // holds the description and index 2 the flag. Either can stay null.
                 strParams = new string[3];
@@ -311,7 +311,7 @@ namespace Symenex.SDS.Wpf.Pane
                 if (xmlAttributeFlag != null && !string.IsNullOrEmpty(xmlAttributeFlag.Value))
                 {
                     strParams[2] = xmlAttributeFlag.Value;
-                    Ribbon.Common.Helpers.SetObjectProperty(_object, "Flag", "System.String", xmlAttributeFlag.Value);
+                    Ribbon.Common.Helpers.SetObjectProperty(control, "Flag", "System.String", xmlAttributeFlag.Value);
                 }
                 // Replacing the Tag makes later selections of this tab take the cached path above.
                 tabItem.Tag = strParams;
@@ -580,8 +580,8 @@ namespace Symenex.SDS.Wpf.Pane
             var xPanes = new XDocument(
                 new XElement("root", xmlPaneNodes.Select(x => { using (var xNodeReader = new XmlNodeReader(x)) { return XElement.Load(xNodeReader); } })));
             XNamespace ns = XNamespace.Get("http://tempuri.org/SymenexSDSPane.xsd");
-            var regionParameters = xPanes.Descendants(ns + "Region").Attributes("ParameterValue").Where(x => x.Value == reportType).Select(x => x.Parent).Ancestors(ns + "Pane").Attributes("Caption");
-            return regionParameters.Select(x => x.Value).FirstOrDefault();
+            var paneCaptions = xPanes.Descendants(ns + "Region").Attributes("ParameterValue").Where(x => x.Value == reportType).Select(x => x.Parent).Ancestors(ns + "Pane").Attributes("Caption");
+            return paneCaptions.Select(x => x.Value).FirstOrDefault();
         }
 
         #endregion
@@ -765,13 +765,13 @@ namespace Symenex.SDS.Wpf.Pane
                 {
                     string[] parameters = parameter as string[];
                     // The array items passed on are 1 (file path), 4 (plugin name) and 3 (attached).
-                    string filenNameOrFilePath = parameters[1];
+                    string fileNameOrFilePath = parameters[1];
                     string plugInName = parameters[4];
                     string attachmentStatus = parameters[3];
 
                     Symenex.Ribbon.Common.Helpers.RunMethod(_extensionObject, "MergeLinkedDocumentTerms",
                         new string[] { "System.String", "System.String", "System.String" },
-                        filenNameOrFilePath, plugInName, attachmentStatus);
+                        fileNameOrFilePath, plugInName, attachmentStatus);
                 }
                 return;
             }
@@ -820,7 +820,7 @@ namespace Symenex.SDS.Wpf.Pane
             /// Weak references, so the command does not keep the extension or the pane list alive.
             /// Target becomes null after they are collected.
             /// </summary>
-            WeakReference _extensionsWord;
+            WeakReference _extensionWord;
             WeakReference _xmlPaneNodes;
             private List<XmlNode> XmlPaneNodes
             {
@@ -834,22 +834,22 @@ namespace Symenex.SDS.Wpf.Pane
                 }
             }
 
-            private object ExtensionsWord
+            private object ExtensionWord
             {
                 get
                 {
-                    var _w = this._extensionsWord.Target;
+                    var _w = this._extensionWord.Target;
                     return _w;
                 }
                 set
                 {
-                    _extensionsWord = new WeakReference(value);
+                    _extensionWord = new WeakReference(value);
                 }
             }
 
-            public CreateCommentsCommand(object extensionsWord, List<XmlNode> xmlPaneNodes)
+            public CreateCommentsCommand(object extensionWord, List<XmlNode> xmlPaneNodes)
             {
-                this.ExtensionsWord = extensionsWord;
+                this.ExtensionWord = extensionWord;
                 this.XmlPaneNodes = xmlPaneNodes;
             }
 
@@ -862,7 +862,7 @@ namespace Symenex.SDS.Wpf.Pane
                 if (parameter == null)
                     return false;
                 var extensionWordDataReady =
-                (Dictionary<string, string>)Symenex.Ribbon.Common.Helpers.RunMethod(ExtensionsWord, "GetDataReady", new string[0]);
+                (Dictionary<string, string>)Symenex.Ribbon.Common.Helpers.RunMethod(ExtensionWord, "GetDataReady", new string[0]);
                 if (extensionWordDataReady == null ||
                 !extensionWordDataReady.ContainsKey(parameter.ToString()))
                 {
@@ -900,12 +900,12 @@ namespace Symenex.SDS.Wpf.Pane
                         {
                             return;
                         }
-                    Ribbon.Common.Helpers.RunMethod(ExtensionsWord, "CreateComments", new string[] { "System.String" },
+                    Ribbon.Common.Helpers.RunMethod(ExtensionWord, "CreateComments", new string[] { "System.String" },
                                                   strParam);
                 }
                 else if (strParam == "-1")
                 {
-                    var dataReady = Symenex.Ribbon.Common.Helpers.RunMethod(ExtensionsWord, "GetDataReady", new string[0]);
+                    var dataReady = Symenex.Ribbon.Common.Helpers.RunMethod(ExtensionWord, "GetDataReady", new string[0]);
                     if (dataReady != null)
                     {
                         return;
@@ -913,20 +913,20 @@ namespace Symenex.SDS.Wpf.Pane
                 }
                 else if (strParam == "Clear")
                 {
-                    var dataReady = Symenex.Ribbon.Common.Helpers.RunMethod(ExtensionsWord, "GetDataReady", new string[0]);
+                    var dataReady = Symenex.Ribbon.Common.Helpers.RunMethod(ExtensionWord, "GetDataReady", new string[0]);
                     if (dataReady != null)
                     {
                         var d = dataReady as Dictionary<string, string>;
                         // "Clear" deletes comments for every ready key, one call per key.
                         foreach (var item in d)
                         {
-                            Ribbon.Common.Helpers.RunMethod(ExtensionsWord, "DeleteComments", new string[] { "System.String" }, item.Key);
+                            Ribbon.Common.Helpers.RunMethod(ExtensionWord, "DeleteComments", new string[] { "System.String" }, item.Key);
                         }
                     }
                 }
                 else
                 {
-                    Ribbon.Common.Helpers.RunMethod(ExtensionsWord, "CreateComments", new string[] { "System.String" },
+                    Ribbon.Common.Helpers.RunMethod(ExtensionWord, "CreateComments", new string[] { "System.String" },
                     strParam);
                 }
             }
