@@ -324,7 +324,7 @@ namespace Symenex.SDS.Wpf.Pane
                 // the header.
                 if (strParams.Length > 0 && !string.IsNullOrEmpty(strParams[0]))
                 {
-                textBlock.Text = strParams[0].ToString();
+                textBlock.Text = strParams[0];
                 textBlock.Visibility = Visibility.Visible;
             }
                 else
@@ -334,7 +334,7 @@ namespace Symenex.SDS.Wpf.Pane
                 }
                 if (strParams.Length > 1 && !string.IsNullOrEmpty(strParams[1]))
                 {
-                    textBlockDescription.Text = strParams[1].ToString();
+                    textBlockDescription.Text = strParams[1];
                     textBlockDescription.Visibility = Visibility.Visible;
                 }
                 else
@@ -838,8 +838,7 @@ namespace Symenex.SDS.Wpf.Pane
             {
                 get
                 {
-                    var _w = this._extensionWord.Target;
-                    return _w;
+                    return this._extensionWord.Target;
                 }
                 set
                 {
@@ -980,16 +979,13 @@ namespace Symenex.SDS.Wpf.Pane
                     {
                         if (_sortedListSharedObjects.Values[i] != null)
                         {
-                            if (_sortedListSharedObjects.Values[i] != null)
+                            var t = _sortedListSharedObjects.Values[i].GetType();
+                            var methodInfo = t.GetMethod("Dispose");
+                            // Shared objects are disposed only when their type exposes a
+                            // public Dispose method.
+                            if (methodInfo != null)
                             {
-                                var t = _sortedListSharedObjects.Values[i].GetType();
-                                var methodInfo = t.GetMethod("Dispose");
-                                // Shared objects are disposed only when their type exposes a
-                                // public Dispose method.
-                                if (methodInfo != null)
-                                {
-                                    ((IDisposable)_sortedListSharedObjects.Values[i]).Dispose();
-                                }
+                                ((IDisposable)_sortedListSharedObjects.Values[i]).Dispose();
                             }
                         }
                     }
